@@ -42,9 +42,9 @@ public class SetupResourceTests
              "coreclr.dll", "hostfxr.dll", "hostpolicy.dll", "runtime/node.exe"],
             payload.Entries.Select(e => e.FullName.Replace('\\', '/')).Order(StringComparer.Ordinal));
 
-        var uninstaller = resources["Civ7Uninstaller"];
-        Assert.Equal(["Civ7Logo"], Resources(uninstaller).Keys);
-        Assert.Equal(resources["Civ7Logo"], Resources(uninstaller)["Civ7Logo"]);
-        AssertWindows10Manifest(uninstaller);
+        var uninstaller = Resources(resources["Civ7Uninstaller"]);
+        Assert.Equal(["Civ7Logo"], uninstaller.Keys);
+        Assert.Equal(resources["Civ7Logo"], uninstaller["Civ7Logo"]);
+        AssertWindows10Manifest(resources["Civ7Uninstaller"]);
     }
 }
