@@ -8,7 +8,7 @@ public class ExampleTests
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
         File.WriteAllText(Path.Combine(dir, "update.json"), envelope);
-        File.WriteAllText(Path.Combine(dir, "public.pem"), UpdatePolicyTests.Key.ExportSubjectPublicKeyInfoPem());
+        File.WriteAllText(Path.Combine(dir, "public.pem"), UpdatePolicyTests.PublicKey);
         var output = new StringWriter();
         var (stdout, stderr) = (Console.Out, Console.Error);
         Console.SetOut(output);

@@ -6,7 +6,8 @@ namespace Civ7Trainer.Core.Tests;
 
 public class UpdatePolicyTests
 {
-    internal static readonly RSA Key = RSA.Create(2048);
+    static readonly RSA Key = RSA.Create(2048);
+    internal static readonly string PublicKey = Key.ExportSubjectPublicKeyInfoPem();
 
     internal static UpdateRelease Release(string version, string? url = null) =>
         new(1, version, url ?? $"https://civ7-compass.example/releases/Civ7-Rundenkompass-Setup-{version}-win-x64.exe",
@@ -28,12 +29,12 @@ public class UpdatePolicyTests
         Envelope(JsonSerializer.SerializeToUtf8Bytes(Release("9.9.9")), Sign(JsonSerializer.SerializeToUtf8Bytes(Release("2.3.0"))));
 
     static string Refusal(string envelope) =>
-        Assert.Throws<InvalidDataException>(() => UpdatePolicy.Verify(envelope, Key.ExportSubjectPublicKeyInfoPem())).Message;
+        Assert.Throws<InvalidDataException>(() => UpdatePolicy.Verify(envelope, PublicKey)).Message;
 
     [Fact]
     public void VerifyReturnsTheSignedRelease()
     {
-        var release = UpdatePolicy.Verify(Signed(Release("2.3.0")), Key.ExportSubjectPublicKeyInfoPem());
+        var release = UpdatePolicy.Verify(Signed(Release("2.3.0")), PublicKey);
         Assert.Equal("2.3.0", release.Version);
         Assert.Equal(1000, release.Size);
     }
