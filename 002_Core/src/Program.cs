@@ -54,8 +54,7 @@ static class Program {
             if (uninstall && OwnExe.StartsWith(target + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)) {
                 var temp = Path.Combine(Path.GetTempPath(), "Civ7Imperium-Uninstall-" + Guid.NewGuid().ToString("N") + ".exe");
                 File.Copy(OwnExe, temp);
-                var childInfo = new ProcessStartInfo(temp, "--uninstall --target " + Quote(target) + " --parent " + Process.GetCurrentProcess().Id + (quiet ? " --quiet" : "")) { UseShellExecute = false };
-                Process.Start(childInfo);
+                Process.Start(new ProcessStartInfo(temp, "--uninstall --target " + Quote(target) + " --parent " + Process.GetCurrentProcess().Id + (quiet ? " --quiet" : "")) { UseShellExecute = false });
                 return 0;
             }
             if (quiet) {
@@ -285,8 +284,7 @@ static class Program {
     static string StartMenuPath() => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Programs), "Civ VII Rundenkompass.lnk");
     static string DesktopPath() => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "Civ VII Rundenkompass.lnk");
     static void Shortcut(string path, string target) {
-        var shellType = Type.GetTypeFromProgID("WScript.Shell");
-        dynamic shell = Activator.CreateInstance(shellType);
+        dynamic shell = Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell"));
         dynamic link = shell.CreateShortcut(path);
         try {
             link.TargetPath = Path.Combine(target, "Civ7Trainer.exe"); link.WorkingDirectory = target;
@@ -295,8 +293,7 @@ static class Program {
     }
     static void RemoveOwnedShortcut(string path, string target) {
         if (!File.Exists(path)) return;
-        var shellType = Type.GetTypeFromProgID("WScript.Shell");
-        dynamic shell = Activator.CreateInstance(shellType);
+        dynamic shell = Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell"));
         dynamic link = shell.CreateShortcut(path);
         // A shortcut is deleted only if it launches this target's executable.
         try { if (string.Equals((string)link.TargetPath, Path.Combine(target, "Civ7Trainer.exe"), StringComparison.OrdinalIgnoreCase)) File.Delete(path); }

@@ -2,12 +2,9 @@ using System;
 using System.Threading.Tasks;
 using System.Diagnostics;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Windows; using System.Windows.Controls; using System.Windows.Media; using System.Windows.Media.Imaging; using System.Xml.Linq;
-using IO=System.IO;
-using System.Windows.Shell;
+using System.Windows; using System.Windows.Controls; using System.Windows.Media; using System.Xml.Linq;
 internal sealed class SetupWindow:Window{readonly string _target; readonly bool _uninstall; bool _working,_complete; readonly Button _action; readonly TextBlock _status; readonly CheckBox _desktop; readonly ProgressBar _progress; internal SetupWindow(string target,bool uninstall){
  _target=target;_uninstall=uninstall;Title="Civ VII Rundenkompass"+(uninstall?Program.T(" deinstallieren"," uninstall"):Program.T(" installieren"," install"));Width=600;Height=630;ResizeMode=ResizeMode.NoResize;WindowStartupLocation=WindowStartupLocation.CenterScreen;Background=Brush("#132D27");Foreground=Brush("#E9EEF5");FontFamily=new FontFamily("Segoe UI");FontSize=14;
  var root=new StackPanel{Margin=new Thickness(34,28,34,24)};
