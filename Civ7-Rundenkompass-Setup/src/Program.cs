@@ -78,8 +78,8 @@ static class Program {
                 TextElement.SetFontSize(host, window.FontSize);
                 // Lays out the window content off screen at a fixed 600×565 size and saves it as a
                 // PNG without showing a window.
-                host.Measure(new System.Windows.Size(600, 565));
-                host.Arrange(new System.Windows.Rect(0, 0, 600, 565));
+                host.Measure(new Size(600, 565));
+                host.Arrange(new Rect(0, 0, 600, 565));
                 host.UpdateLayout();
                 var bitmap = new RenderTargetBitmap(600, 565, 96, 96, PixelFormats.Pbgra32);
                 bitmap.Render(host);
